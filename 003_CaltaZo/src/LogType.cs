@@ -1,0 +1,12 @@
+using System;
+
+namespace CaltaZo
+{
+	public enum LogType
+	{
+		Debug,
+		Info,
+		Error,
+		Exception
+	}
+}
