@@ -19,6 +19,7 @@ namespace VALMEBEX
 
         public override void WriteLine(string text)
         {
+            System.Diagnostics.Debug.WriteLine(text);
         }
 
         /// <summary>

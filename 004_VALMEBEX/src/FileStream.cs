@@ -197,32 +197,32 @@ namespace VALMEBEX
 
         public int Read16()
         {
-            return Binary.FromBytes16(this.GetValue32(2), 0, this.LittleEndian);
+            return (int)Binary.FromBytes32(this.GetValue32(2), 0, this.LittleEndian);
         }
 
         public int Read24()
         {
-            return Binary.FromBytes24(this.GetValue32(3), 0, this.LittleEndian);
+            return (int)Binary.FromBytes32(this.GetValue32(3), 0, this.LittleEndian);
         }
 
         public long Read32()
         {
-            return Binary.FromBytes32(this.GetValue64(4), 0, this.LittleEndian);
+            return Binary.FromBytes64(this.GetValue64(4), 0, this.LittleEndian);
         }
 
         public long Read40()
         {
-            return Binary.FromBytes40(this.GetValue64(5), 0, this.LittleEndian);
+            return Binary.FromBytes64(this.GetValue64(5), 0, this.LittleEndian);
         }
 
         public long Read48()
         {
-            return Binary.FromBytes48(this.GetValue64(6), 0, this.LittleEndian);
+            return Binary.FromBytes64(this.GetValue64(6), 0, this.LittleEndian);
         }
 
         public long Read56()
         {
-            return Binary.FromBytes56(this.GetValue64(7), 0, this.LittleEndian);
+            return Binary.FromBytes64(this.GetValue64(7), 0, this.LittleEndian);
         }
 
         public long Read64()

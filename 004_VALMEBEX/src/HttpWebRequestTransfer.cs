@@ -298,10 +298,6 @@ namespace VALMEBEX
 		private HttpResponseArgs ProcessBinaryResponse(HttpWebResponse response, HttpRequestArgs requestArgs)
 		{
 			HttpResponseArgs responseArgs = new HttpResponseArgs(requestArgs);
-			
-			// Reading first closes the response, so status and headers below are read from an
-			// already-closed response object.
-			responseArgs.BinaryContent = ReadContent(response, requestArgs);
 
 			// copy off the status
 			responseArgs.StatusCode = (int)response.StatusCode;
@@ -314,6 +310,9 @@ namespace VALMEBEX
 				string key = allKeys[i];
 				responseArgs.Headers[key] = headerCollection[key];
 			}
+
+			// Reading closes the response, so it comes after the status and headers above.
+			responseArgs.BinaryContent = ReadContent(response, requestArgs);
 			
 			// if this is text, process the text content
 			if (responseArgs.BinaryContent != null && responseArgs.Headers["Content-Type"] != "application/octet-stream")

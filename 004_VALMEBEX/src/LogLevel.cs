@@ -6,9 +6,29 @@ namespace VALMEBEX
     public enum LogLevel
     {
         /// <summary>
+        /// 最低级别: a provider at None logs every message
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Trace
+        /// </summary>
+        Trace,
+
+        /// <summary>
         /// Debug
         /// </summary>
-        Debug = 1,
+        Debug,
+
+        /// <summary>
+        /// Verbose
+        /// </summary>
+        Verbose,
+
+        /// <summary>
+        /// Content
+        /// </summary>
+        Content,
 
         /// <summary>
         /// Info
@@ -21,18 +41,23 @@ namespace VALMEBEX
         Warn,
 
         /// <summary>
+        /// Warning: Warn under another name
+        /// </summary>
+        Warning = Warn,
+
+        /// <summary>
         /// Error
         /// </summary>
         Error,
 
         /// <summary>
-        /// Fatal
+        /// Exception
         /// </summary>
-        Fatal,
+        Exception,
 
         /// <summary>
-        /// 不打印日志
+        /// Fatal
         /// </summary>
-        None
+        Fatal
     }
 }

@@ -10,7 +10,7 @@ namespace VALMEBEX
 	{
 		public LogProvider()
 		{
-			// None is assumed to be the lowest level, so every message is enabled by default.
+			// None is the lowest level, so every message is enabled by default.
 			this.Level = LogLevel.None;
 		}
 		

@@ -66,6 +66,9 @@ namespace VALMEBEX
                 }
                 else
                 {
+                    // Rescan from one past where the partial match began, so "xaaby" split on
+                    // "ab" still finds the "ab".
+                    i -= delimeterIndex;
                     delimeterIndex = 0;
                 }
             }

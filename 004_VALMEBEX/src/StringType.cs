@@ -12,6 +12,8 @@ namespace VALMEBEX
         /// </summary>
         None = 1,
         Single = 2,
-        Double = 3
+        Double = 3,
+        Text = Single,
+        String = Double
     }
 }

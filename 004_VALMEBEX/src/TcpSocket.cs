@@ -46,6 +46,7 @@ namespace VALMEBEX
 			_IPv6 = socket.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6;
 			
 			Socket = socket;
+			SetStream();
 		}
 		
 		public bool IsServer
@@ -119,12 +120,14 @@ namespace VALMEBEX
 				System.Net.IPEndPoint ep = new System.Net.IPEndPoint(addr, port);
 				
 				Socket.Bind(ep);
+				if (_IsServer)
+					Socket.Listen();
 				addressInUse = false;
 			}
 			catch (System.Net.Sockets.SocketException ex)
 			{
-				// 10048 is the address-in-use error code.
-				if (ex.ErrorCode != 10048) // WSAEADDRINUSE  
+				// AddressAlreadyInUse is the address-in-use error on every platform.
+				if (ex.SocketErrorCode != System.Net.Sockets.SocketError.AddressAlreadyInUse)
 					throw ex;
 				
 				addressInUse = true;

@@ -132,7 +132,7 @@ namespace VALMEBEX
             }
             catch (SocketException e)
             {
-                if (e.ErrorCode == 10048)
+                if (e.SocketErrorCode == SocketError.AddressAlreadyInUse)
                 {
                     addressInUse = true;
                 }
