@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-using UIKit;
 using System.Reflection;
 using System.Collections.Generic;
 using System.Text;
-using Foundation;
 using Newtonsoft.Json;
 using System.Diagnostics;
 
@@ -55,6 +53,8 @@ namespace CaltaZo
             m_disposed = false;
 
             m_keepFileOpen = keepFileOpen;
+
+            m_logLevel = logLevel;
 
             m_initialized = true;
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using Foundation;
-using UIKit;
 using System.Reflection;
 using System.Diagnostics;
 using System.Text.RegularExpressions;

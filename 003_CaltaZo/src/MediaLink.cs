@@ -847,7 +847,7 @@ namespace CaltaZo
         {
             m_connected = false;
 
-            CommonHelper.Instance.Logger.LogMessage("MediaLink.LogLinkDown()", string.Format("Link to peer is DOWN. {0}", e.Exception.Message), LogType.Info);            
+            CommonHelper.Instance.Logger.LogMessage("MediaLink.LogLinkDown()", string.Format("Link to peer is DOWN. {0}", e.Exception == null ? string.Empty : e.Exception.Message), LogType.Info);            
         }
 
         #endregion
