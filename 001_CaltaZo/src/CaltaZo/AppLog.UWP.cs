@@ -31,8 +31,9 @@ namespace CaltaZo
             m_supressExceptions = supressExceptions;
             m_disposed = false;
             m_keepFileOpen = keepFileOpen;
+            m_logLevel = logLevel;
             m_initialized = true;
-            string j_path = "";
+            string j_path = ApplicationData.Current.LocalFolder.Path;
             // The date is taken once, at Init, so a session that runs past midnight keeps writing
             // to the file named for the day it started.
             string fileName = $"{DateTime.Now.ToString("yyyyMMdd")}_TorreTroSample_Log.txt";
@@ -361,9 +362,9 @@ namespace CaltaZo
             {
                 StorageFolder folder = ApplicationData.Current.LocalFolder;
                 // With OpenIfExists, later opens on the same day append to the existing file
-                // instead of replacing it. The name has no directory part, so the file sits
-                // directly in the app's LocalFolder.
-                m_StorageFile = await folder.CreateFileAsync(m_fullFileName, CreationCollisionOption.OpenIfExists);
+                // instead of replacing it. The folder takes the bare file name of m_fullFileName,
+                // which Init placed in the app's LocalFolder.
+                m_StorageFile = await folder.CreateFileAsync(Path.GetFileName(m_fullFileName), CreationCollisionOption.OpenIfExists);
 
                 m_stream = await m_StorageFile.OpenStreamForWriteAsync();
                 // Seeking to the end makes new lines append; without it they would overwrite the

@@ -21,7 +21,7 @@ namespace CaltaZo
                 {
                     if (m_certificate == null)
                     {
-                        m_certificate = VALMEBEX.IceLink.Certificate.GenerateCertificate();
+                        m_certificate = Certificate.GenerateCertificate();
                     }
                     return m_certificate;
                 }

@@ -2,10 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using Windows.Foundation.Metadata;
 using Windows.Foundation;
 using Windows.Storage;
-using Windows.ApplicationModel;
 using System.Diagnostics;
 
 

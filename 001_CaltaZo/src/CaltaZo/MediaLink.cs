@@ -1,4 +1,3 @@
-using VALMEBEX;
 using FM.IceLink;
 using FM.IceLink.WebRTC;
 using TALVIRIA.NAudio.UWP;
