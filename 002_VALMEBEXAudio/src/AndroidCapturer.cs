@@ -1,7 +1,6 @@
 using System;
 using Android.Runtime;
 using Java.Lang;
-using Java.Interop;
 namespace VALMEBEX.Audio {
 	[global::Android.Runtime.Register ("fm/audio/AndroidCapturer", DoNotGenerateAcw=true)]
 	public partial class AndroidCapturer : global::Java.Lang.Object {
@@ -116,6 +115,21 @@ namespace VALMEBEX.Audio {
 				} finally {
 				}
 			}
+			[Register ("setAudioSource", "(I)V", "GetSetAudioSource_IHandler")]
+			set {
+				if (id_setAudioSource_I == IntPtr.Zero)
+					id_setAudioSource_I = JNIEnv.GetMethodID (class_ref, "setAudioSource", "(I)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setAudioSource_I, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setAudioSource", "(I)V"), __args);
+				} finally {
+				}
+			}
 		}
 
 		static IntPtr id_setAudioSource_I;
@@ -207,6 +221,18 @@ namespace VALMEBEX.Audio {
 				} finally {
 				}
 			}
+			[Register ("setDefaultAudioSource", "(I)V", "GetSetDefaultAudioSource_IHandler")]
+			set {
+				if (id_setDefaultAudioSource_I == IntPtr.Zero)
+					id_setDefaultAudioSource_I = JNIEnv.GetStaticMethodID (class_ref, "setDefaultAudioSource", "(I)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					JNIEnv.CallStaticVoidMethod (class_ref, id_setDefaultAudioSource_I, __args);
+				} finally {
+				}
+			}
 		}
 
 		static IntPtr id_setDefaultAudioSource_I;
@@ -225,6 +251,18 @@ namespace VALMEBEX.Audio {
 
 				try {
 					return JNIEnv.CallStaticBooleanMethod (class_ref, id_getDefaultUseAcousticEchoCanceler);
+				} finally {
+				}
+			}
+			[Register ("setDefaultUseAcousticEchoCanceler", "(Z)V", "GetSetDefaultUseAcousticEchoCanceler_ZHandler")]
+			set {
+				if (id_setDefaultUseAcousticEchoCanceler_Z == IntPtr.Zero)
+					id_setDefaultUseAcousticEchoCanceler_Z = JNIEnv.GetStaticMethodID (class_ref, "setDefaultUseAcousticEchoCanceler", "(Z)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					JNIEnv.CallStaticVoidMethod (class_ref, id_setDefaultUseAcousticEchoCanceler_Z, __args);
 				} finally {
 				}
 			}
@@ -248,6 +286,18 @@ namespace VALMEBEX.Audio {
 				} finally {
 				}
 			}
+			[Register ("setDefaultUseAutomaticGainControl", "(Z)V", "GetSetDefaultUseAutomaticGainControl_ZHandler")]
+			set {
+				if (id_setDefaultUseAutomaticGainControl_Z == IntPtr.Zero)
+					id_setDefaultUseAutomaticGainControl_Z = JNIEnv.GetStaticMethodID (class_ref, "setDefaultUseAutomaticGainControl", "(Z)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					JNIEnv.CallStaticVoidMethod (class_ref, id_setDefaultUseAutomaticGainControl_Z, __args);
+				} finally {
+				}
+			}
 		}
 
 		static IntPtr id_setDefaultUseAutomaticGainControl_Z;
@@ -265,6 +315,18 @@ namespace VALMEBEX.Audio {
 
 				try {
 					return JNIEnv.CallStaticBooleanMethod (class_ref, id_getDefaultUseNoiseSuppressor);
+				} finally {
+				}
+			}
+			[Register ("setDefaultUseNoiseSuppressor", "(Z)V", "GetSetDefaultUseNoiseSuppressor_ZHandler")]
+			set {
+				if (id_setDefaultUseNoiseSuppressor_Z == IntPtr.Zero)
+					id_setDefaultUseNoiseSuppressor_Z = JNIEnv.GetStaticMethodID (class_ref, "setDefaultUseNoiseSuppressor", "(Z)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					JNIEnv.CallStaticVoidMethod (class_ref, id_setDefaultUseNoiseSuppressor_Z, __args);
 				} finally {
 				}
 			}
@@ -324,6 +386,21 @@ namespace VALMEBEX.Audio {
 				} finally {
 				}
 			}
+			[Register ("setDesiredChannels", "(I)V", "GetSetDesiredChannels_IHandler")]
+			set {
+				if (id_setDesiredChannels_I == IntPtr.Zero)
+					id_setDesiredChannels_I = JNIEnv.GetMethodID (class_ref, "setDesiredChannels", "(I)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setDesiredChannels_I, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setDesiredChannels", "(I)V"), __args);
+				} finally {
+				}
+			}
 		}
 
 		static IntPtr id_setDesiredChannels_I;
@@ -376,6 +453,21 @@ namespace VALMEBEX.Audio {
 						return JNIEnv.CallIntMethod (Handle, id_getDesiredClockRate);
 					else
 						return JNIEnv.CallNonvirtualIntMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getDesiredClockRate", "()I"));
+				} finally {
+				}
+			}
+			[Register ("setDesiredClockRate", "(I)V", "GetSetDesiredClockRate_IHandler")]
+			set {
+				if (id_setDesiredClockRate_I == IntPtr.Zero)
+					id_setDesiredClockRate_I = JNIEnv.GetMethodID (class_ref, "setDesiredClockRate", "(I)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setDesiredClockRate_I, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setDesiredClockRate", "(I)V"), __args);
 				} finally {
 				}
 			}
@@ -432,6 +524,21 @@ namespace VALMEBEX.Audio {
 						return JNIEnv.CallIntMethod (Handle, id_getDesiredDeviceNumber);
 					else
 						return JNIEnv.CallNonvirtualIntMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getDesiredDeviceNumber", "()I"));
+				} finally {
+				}
+			}
+			[Register ("setDesiredDeviceNumber", "(I)V", "GetSetDesiredDeviceNumber_IHandler")]
+			set {
+				if (id_setDesiredDeviceNumber_I == IntPtr.Zero)
+					id_setDesiredDeviceNumber_I = JNIEnv.GetMethodID (class_ref, "setDesiredDeviceNumber", "(I)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setDesiredDeviceNumber_I, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setDesiredDeviceNumber", "(I)V"), __args);
 				} finally {
 				}
 			}
@@ -563,6 +670,21 @@ namespace VALMEBEX.Audio {
 				} finally {
 				}
 			}
+			[Register ("setUseAcousticEchoCanceler", "(Z)V", "GetSetUseAcousticEchoCanceler_ZHandler")]
+			set {
+				if (id_setUseAcousticEchoCanceler_Z == IntPtr.Zero)
+					id_setUseAcousticEchoCanceler_Z = JNIEnv.GetMethodID (class_ref, "setUseAcousticEchoCanceler", "(Z)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setUseAcousticEchoCanceler_Z, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setUseAcousticEchoCanceler", "(Z)V"), __args);
+				} finally {
+				}
+			}
 		}
 
 		static IntPtr id_setUseAcousticEchoCanceler_Z;
@@ -615,6 +737,21 @@ namespace VALMEBEX.Audio {
 				} finally {
 				}
 			}
+			[Register ("setUseAutomaticGainControl", "(Z)V", "GetSetUseAutomaticGainControl_ZHandler")]
+			set {
+				if (id_setUseAutomaticGainControl_Z == IntPtr.Zero)
+					id_setUseAutomaticGainControl_Z = JNIEnv.GetMethodID (class_ref, "setUseAutomaticGainControl", "(Z)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setUseAutomaticGainControl_Z, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setUseAutomaticGainControl", "(Z)V"), __args);
+				} finally {
+				}
+			}
 		}
 
 		static IntPtr id_setUseAutomaticGainControl_Z;
@@ -664,6 +801,21 @@ namespace VALMEBEX.Audio {
 						return JNIEnv.CallBooleanMethod (Handle, id_getUseNoiseSuppressor);
 					else
 						return JNIEnv.CallNonvirtualBooleanMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getUseNoiseSuppressor", "()Z"));
+				} finally {
+				}
+			}
+			[Register ("setUseNoiseSuppressor", "(Z)V", "GetSetUseNoiseSuppressor_ZHandler")]
+			set {
+				if (id_setUseNoiseSuppressor_Z == IntPtr.Zero)
+					id_setUseNoiseSuppressor_Z = JNIEnv.GetMethodID (class_ref, "setUseNoiseSuppressor", "(Z)V");
+
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (value);
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setUseNoiseSuppressor_Z, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setUseNoiseSuppressor", "(Z)V"), __args);
 				} finally {
 				}
 			}
@@ -761,6 +913,23 @@ namespace VALMEBEX.Audio {
 #pragma warning restore 0169
 
 		static IntPtr id_initialize_Lfm_audio_CaptureEvent_;
+		// Metadata.xml XPath method reference: path="/api/package[@name='fm.audio']/class[@name='AndroidCapturer']/method[@name='initialize' and count(parameter)=1 and parameter[1][@type='fm.audio.CaptureEvent']]"
+		[Register ("initialize", "(Lfm/audio/CaptureEvent;)V", "GetInitialize_Lfm_audio_CaptureEvent_Handler")]
+		public virtual unsafe void Initialize (global::VALMEBEX.Audio.ICaptureEvent p0)
+		{
+			if (id_initialize_Lfm_audio_CaptureEvent_ == IntPtr.Zero)
+				id_initialize_Lfm_audio_CaptureEvent_ = JNIEnv.GetMethodID (class_ref, "initialize", "(Lfm/audio/CaptureEvent;)V");
+
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_initialize_Lfm_audio_CaptureEvent_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "initialize", "(Lfm/audio/CaptureEvent;)V"), __args);
+			} finally {
+			}
+		}
 
 		static Delegate cb_start;
 #pragma warning disable 0169
@@ -836,5 +1005,35 @@ namespace VALMEBEX.Audio {
 		/// Holds the method ID slot for the constructor that takes an Android Context.
 		/// </summary>
 		static IntPtr id_ctor_Landroid_content_Context_;
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='fm.audio']/class[@name='AndroidCapturer']/constructor[@name='AndroidCapturer' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+		[Register ("<init>", "(Landroid/content/Context;)V", "")]
+		public unsafe AndroidCapturer (global::Android.Content.Context p0)
+			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		{
+			if (Handle != IntPtr.Zero)
+				return;
+
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				// A managed subclass gets a Java peer of its own type, so Java's virtual calls on it
+				// come back to the subclass's overrides.
+				if (GetType () != typeof (AndroidCapturer)) {
+					SetHandle (
+							global::Android.Runtime.JNIEnv.StartCreateInstance (GetType (), "(Landroid/content/Context;)V", __args),
+							JniHandleOwnership.TransferLocalRef);
+					global::Android.Runtime.JNIEnv.FinishCreateInstance (Handle, "(Landroid/content/Context;)V", __args);
+					return;
+				}
+
+				if (id_ctor_Landroid_content_Context_ == IntPtr.Zero)
+					id_ctor_Landroid_content_Context_ = JNIEnv.GetMethodID (class_ref, "<init>", "(Landroid/content/Context;)V");
+				SetHandle (
+						global::Android.Runtime.JNIEnv.StartCreateInstance (class_ref, id_ctor_Landroid_content_Context_, __args),
+						JniHandleOwnership.TransferLocalRef);
+				JNIEnv.FinishCreateInstance (Handle, class_ref, id_ctor_Landroid_content_Context_, __args);
+			} finally {
+			}
+		}
 	}
 }
