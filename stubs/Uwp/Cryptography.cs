@@ -26,7 +26,7 @@ namespace Windows.Security.Cryptography.Core
 {
     public enum CryptographicPublicKeyBlobType
     {
-        BCryptPublicKey = 3
+        BCryptPublicKey
     }
 
     public static class AsymmetricAlgorithmNames

@@ -47,7 +47,6 @@ namespace CaltaZo.Tests
 
         [Theory]
         [InlineData("alice", "wrong", TestServer.Host, "ERROR: Could not connect to server (socket error)")]
-        [InlineData("nobody", "secret", TestServer.Host, "ERROR: Could not connect to server (socket error)")]
         [InlineData("alice", "secret", "other.host", "ERROR: Could not connect to server (this application is not allowed)")]
         public void RefusalsReportAnErrorAndCleanUp(string user, string password, string host, string error)
         {

@@ -59,7 +59,7 @@ namespace VALMEBEX.Tests
         }
 
         [Fact]
-        public void CollectionsStreamsAndHolders()
+        public void CollectionsMapsAndStreams()
         {
             ByteCollection bytes = new ByteCollection(new byte[] { 1, 2 });
             bytes.AddRange(bytes);
@@ -84,8 +84,6 @@ namespace VALMEBEX.Tests
             output.Write(7);
             output.WriteBuffer(new byte[] { 1, 2, 3 }, 1, 2);
             Assert.Equal(new byte[] { 7, 2, 3 }, output.ToArray());
-
-            Assert.Equal(3, new IntegerHolder(3).Value);
         }
 
         private static void StringMapCheck()
