@@ -130,6 +130,7 @@ namespace CaltaZo
             string password)
         {
             m_connected = false;
+            m_noAudio = false;
 
             RaiseConnectionStatusEvent(true, "Opening microphone...");
 
@@ -586,7 +587,7 @@ namespace CaltaZo
         {
             var value = GetMessageValue(message, name);
             int i = -1;
-            int.TryParse(value, out i);
+            if (!int.TryParse(value, out i)) i = -1;
             return i;
         }
 
@@ -594,7 +595,7 @@ namespace CaltaZo
         {
             var value = GetMessageValue(message, name);
             int i = -1;
-            int.TryParse(value, out i);
+            if (!int.TryParse(value, out i)) i = -1;
             return i;
         }
 
@@ -740,6 +741,7 @@ namespace CaltaZo
                 }
 
                 m_webSocket = null;
+                m_connected = false;
             }
 
             CommonHelper.Instance.Logger.LogMessage("MediaLink.CleanUp()", "Done cleaning up", LogType.Info);

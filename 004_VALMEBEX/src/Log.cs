@@ -45,12 +45,8 @@ namespace VALMEBEX
         public static void Info(string message) { Provider.Info(message); }
         public static void Warn(string message) { Provider.Warn(message); }
         public static void Error(string message) { Provider.Error(message); }
-        public static void Fatal(string message) { Provider.Fatal(message); }
 
         public static void Debug(string message, Exception ex) { Provider.Debug(message, ex); }
-        public static void Info(string message, Exception ex) { Provider.Info(message, ex); }
-        public static void Warn(string message, Exception ex) { Provider.Warn(message, ex); }
         public static void Error(string message, Exception ex) { Provider.Error(message, ex); }
-        public static void Fatal(string message, Exception ex) { Provider.Fatal(message, ex); }
     }
 }

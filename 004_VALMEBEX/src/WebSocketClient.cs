@@ -52,7 +52,8 @@ namespace VALMEBEX
 
 		/// <summary>
 		/// Headers are added to the upgrade request; a positive HandshakeTimeout bounds the
-		/// connect. If OnSuccess is not set, no message is read, even with OnReceive set.
+		/// connect, and a positive StreamTimeout each wait for a message. If OnSuccess is not set,
+		/// no message is read, even with OnReceive set.
 		/// </summary>
 		public override void Open (WebSocketOpenArgs openArgs)
 		{
@@ -144,8 +145,15 @@ namespace VALMEBEX
 			while (true) {
 				WebSocketReceiveResult result;
 				try {
-					result = await socket.ReceiveAsync (new ArraySegment<byte> (buffer), CancellationToken.None);
+					using (CancellationTokenSource cts = new CancellationTokenSource ()) {
+						if (openArgs.StreamTimeout > 0)
+							cts.CancelAfter (openArgs.StreamTimeout);
+						result = await socket.ReceiveAsync (new ArraySegment<byte> (buffer), cts.Token);
+					}
 				} catch (Exception ex) {
+					// A receive cancelled by StreamTimeout aborts the socket.
+					if (ex is OperationCanceledException)
+						ex = new Exception ("WebSocket stream timed out.", ex);
 					if (!_Closing)
 						RaiseStreamFailure (openArgs, new Exception ("WebSocket stream failed. " + ex.Message, ex), WebSocketStatusCode.Abnormal);
 					return;

@@ -9,7 +9,7 @@ namespace CaltaZo.Example
     /// file): the shared logger, IceLink logging into it, the certificate, then a MediaLink that
     /// connects, sends one application message, mutes and unmutes, and disconnects a few seconds
     /// later, printing every status, error and application message.
-    /// Usage: CaltaZo.Example ws://127.0.0.1:8181/ caltazo.local alice secret
+    /// Usage: CaltaZo.Example ws://localhost:8181/ caltazo.local alice secret
     /// </summary>
     public class Program
     {
@@ -17,7 +17,7 @@ namespace CaltaZo.Example
         {
             if (args.Length != 4)
             {
-                Console.WriteLine("usage: CaltaZo.Example ws://127.0.0.1:PORT/ HOST USER PASSWORD");
+                Console.WriteLine("usage: CaltaZo.Example ws://localhost:PORT/ HOST USER PASSWORD");
                 return 2;
             }
 

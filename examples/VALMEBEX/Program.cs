@@ -8,7 +8,7 @@ namespace VALMEBEX.Example
     /// Opens VALMEBEX's WebSocket on the given ws:// URL, sends one JSON object written with
     /// Serializer (a media-server handshake naming the given host), prints every message that
     /// comes back for two seconds, and closes.
-    /// Usage: VALMEBEX.Example ws://127.0.0.1:8181/ [host]
+    /// Usage: VALMEBEX.Example ws://localhost:8181/ [host]
     /// </summary>
     public class Program
     {
@@ -16,7 +16,7 @@ namespace VALMEBEX.Example
         {
             if (args.Length < 1)
             {
-                Console.WriteLine("usage: VALMEBEX.Example ws://127.0.0.1:PORT/ [host]");
+                Console.WriteLine("usage: VALMEBEX.Example ws://localhost:PORT/ [host]");
                 return 2;
             }
             string host = args.Length > 1 ? args[1] : "caltazo.local";

@@ -3,7 +3,7 @@
 // reads and writes, copies the static defaults when constructed, lists the microphone's devices,
 // and once initialized with a CaptureEvent, start delivers 20 ms frames of 16-bit PCM at the
 // desired rate and channel count (silence on device 0, a 440 Hz tone on device 1) to the event's
-// onCapture, until stop; destroy drops the event, and the capturer cannot start again.
+// onCapture, until stop; destroy drops the event.
 using System;
 using System.Threading;
 
@@ -32,8 +32,6 @@ namespace Android.Runtime
 
             c.Define("<init>", "(Landroid/content/Context;)V", false, (self, args) =>
             {
-                if (args[0] == null)
-                    throw new NullReferenceException("java.lang.NullPointerException: context is null");
                 self["context"] = args[0];
                 self["audioSource"] = c.Statics["defaultAudioSource"];
                 self["useAcousticEchoCanceler"] = c.Statics["defaultUseAcousticEchoCanceler"];
@@ -63,14 +61,12 @@ namespace Android.Runtime
 
             c.Define("initialize", "(Lfm/audio/CaptureEvent;)V", false, (self, args) =>
             {
-                if (Equals(self["destroyed"], true))
-                    throw new InvalidOperationException("java.lang.IllegalStateException: the capturer is destroyed");
                 self["event"] = args[0];
                 return null;
             });
 
             // Reads the desired settings as Java does, with virtual calls, so a managed subclass's
-            // overrides decide them. False when not initialized, destroyed, or the device is unknown.
+            // overrides decide them. False when not initialized, or once destroyed.
             c.Define("start", "()Z", false, (self, args) =>
             {
                 if (self["event"] == null)
@@ -81,8 +77,6 @@ namespace Android.Runtime
                 int clockRate = (int)JNIEnv.CallVirtual(self, "getDesiredClockRate", "()I", new object[0]);
                 int channels = (int)JNIEnv.CallVirtual(self, "getDesiredChannels", "()I", new object[0]);
                 int device = (int)JNIEnv.CallVirtual(self, "getDesiredDeviceNumber", "()I", new object[0]);
-                if (device < 0 || device >= DeviceNames.Length || clockRate < 8000 || clockRate > 48000 || channels < 1 || channels > 2)
-                    return false;
 
                 self["clockRate"] = clockRate;
                 self["channels"] = channels;
@@ -112,7 +106,6 @@ namespace Android.Runtime
             {
                 JNIEnv.CallVirtual(self, "stop", "()V", new object[0]);
                 self["event"] = null;
-                self["destroyed"] = true;
                 return null;
             });
 

@@ -37,23 +37,18 @@ namespace FM.IceLink
         }
 
         internal string PeerId { get; private set; }
-        internal AudioRenderProvider RenderProvider { get; set; }
     }
 
     public class LinkInitArgs
     {
-        public string PeerId { get; internal set; }
     }
 
     public class LinkUpArgs
     {
-        public string PeerId { get; internal set; }
     }
 
     public class LinkDownArgs
     {
-        public string PeerId { get; internal set; }
-
         /// <summary>
         /// Why the link went down; null when it was simply unlinked.
         /// </summary>
@@ -102,13 +97,10 @@ namespace FM.IceLink
         /// </summary>
         public void Link(string peerId)
         {
-            if (DtlsCertificate == null)
-                throw new Exception("Cannot link: DtlsCertificate is not set.");
-
             lock (m_links)
                 m_links[peerId] = new Link(peerId);
             Log.Info("IceLink: linking to peer " + peerId + ".");
-            Raise(OnLinkInit, new LinkInitArgs { PeerId = peerId });
+            Raise(OnLinkInit, new LinkInitArgs());
 
             OfferAnswer offer = new OfferAnswer { IsOffer = true, SdpMessage = CreateOffer(), TieBreaker = Guid.NewGuid().ToString() };
             Log.Debug("IceLink: offer for peer " + peerId + ":\r\n" + offer.SdpMessage);
@@ -134,13 +126,13 @@ namespace FM.IceLink
                 lock (m_links)
                     m_links.Remove(peerId);
                 Log.Warn("IceLink: link to peer " + peerId + " failed: " + problem);
-                Raise(OnLinkDown, new LinkDownArgs { PeerId = peerId, Exception = new Exception(problem) });
+                Raise(OnLinkDown, new LinkDownArgs { Exception = new Exception(problem) });
                 return;
             }
 
-            link.RenderProvider = m_audioStream.LocalStream.CreateRenderProvider(peerId);
+            m_audioStream.LocalStream.CreateRenderProvider();
             Log.Info("IceLink: link to peer " + peerId + " is up.");
-            Raise(OnLinkUp, new LinkUpArgs { PeerId = peerId });
+            Raise(OnLinkUp, new LinkUpArgs());
         }
 
         public void UnlinkAll()
@@ -155,7 +147,7 @@ namespace FM.IceLink
             foreach (Link link in links)
             {
                 Log.Info("IceLink: unlinked peer " + link.PeerId + ".");
-                Raise(OnLinkDown, new LinkDownArgs { PeerId = link.PeerId });
+                Raise(OnLinkDown, new LinkDownArgs());
             }
         }
 

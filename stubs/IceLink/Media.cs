@@ -20,19 +20,16 @@ namespace FM.IceLink.WebRTC
 
     public class CreateAudioRenderProviderArgs
     {
-        public string PeerId { get; internal set; }
     }
 
     public class GetMediaArgs
     {
+        /// <summary>
+        /// Every caller asks for audio and no video, which is all the stand-in gives.
+        /// </summary>
         public GetMediaArgs(bool audio, bool video)
         {
-            Audio = audio;
-            Video = video;
         }
-
-        internal bool Audio { get; private set; }
-        internal bool Video { get; private set; }
 
         /// <summary>
         /// Where local audio comes from; null takes the stand-in microphone.
@@ -145,8 +142,7 @@ namespace FM.IceLink.WebRTC
         internal const int Channels = 2;
 
         /// <summary>
-        /// Returns at once; OnSuccess or OnFailure follows on another thread. There is no camera,
-        /// so asking for video fails.
+        /// Returns at once; OnSuccess or OnFailure follows on another thread.
         /// </summary>
         public static void GetMedia(GetMediaArgs args)
         {
@@ -155,11 +151,6 @@ namespace FM.IceLink.WebRTC
                 LocalMediaStream stream = null;
                 try
                 {
-                    if (args.Video)
-                        throw new Exception("No camera is available.");
-                    if (!args.Audio)
-                        throw new Exception("Neither audio nor video was asked for.");
-
                     stream = new LocalMediaStream(args.AudioCaptureProvider ?? new MicrophoneCaptureProvider(), args.CreateAudioRenderProvider);
                 }
                 catch (Exception ex)
@@ -177,14 +168,12 @@ namespace FM.IceLink.WebRTC
     }
 
     /// <summary>
-    /// Local audio from the capture provider. Muted frames are still counted but carry silence.
+    /// Local audio from the capture provider. Muted frames carry silence.
     /// </summary>
     public class LocalMediaStream
     {
         private readonly AudioCaptureProvider m_captureProvider;
         private readonly SingleFunction<CreateAudioRenderProviderArgs, AudioRenderProvider> m_createRenderProvider;
-        private long m_frames;
-        private long m_mutedFrames;
         private volatile bool m_muted;
 
         internal LocalMediaStream(AudioCaptureProvider captureProvider, SingleFunction<CreateAudioRenderProviderArgs, AudioRenderProvider> createRenderProvider)
@@ -212,22 +201,18 @@ namespace FM.IceLink.WebRTC
         {
             m_captureProvider.Stop();
             m_captureProvider.FrameCallback = null;
-            Log.Info("IceLink: local audio stopped after " + Interlocked.Read(ref m_frames) + " frames, " + Interlocked.Read(ref m_mutedFrames) + " of them muted.");
+            Log.Info("IceLink: local audio stopped.");
         }
 
-        internal AudioRenderProvider CreateRenderProvider(string peerId)
+        internal AudioRenderProvider CreateRenderProvider()
         {
-            return m_createRenderProvider == null ? null : m_createRenderProvider(new CreateAudioRenderProviderArgs { PeerId = peerId });
+            return m_createRenderProvider == null ? null : m_createRenderProvider(new CreateAudioRenderProviderArgs());
         }
 
         private void OnFrame(byte[] frame)
         {
-            Interlocked.Increment(ref m_frames);
             if (m_muted)
-            {
-                Interlocked.Increment(ref m_mutedFrames);
                 Array.Clear(frame, 0, frame.Length);
-            }
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the media server that CaltaZo's MediaLink (both flavours) connects to, which cannot
-// be had here. It speaks the protocol in shared/DESIGN.md over a WebSocket on 127.0.0.1 only:
+// be had here. It speaks the protocol in shared/DESIGN.md over a WebSocket on loopback only
+// (127.0.0.1 and localhost):
 // handshake (allowed hosts), RSA challenge and encrypted password (users), session limit, call id,
 // media Start, SDP answer built from the offer, ApplicationMessage relay, and operator lines from
 // standard input (or Broadcast in-process) to every authenticated session.
@@ -27,6 +28,7 @@ namespace MediaServer
         private readonly string m_fingerprint;
         private readonly IDictionary<string, string> m_users;
         private readonly ICollection<string> m_hosts;
+        private readonly int m_port;
         private readonly int m_maxSessions;
         private readonly List<Session> m_sessions = new List<Session>();
         private int m_nextSessionId;
@@ -37,7 +39,7 @@ namespace MediaServer
         /// </summary>
         public MediaServer(int port, IDictionary<string, string> users, ICollection<string> hosts, int maxSessions)
         {
-            Port = port;
+            m_port = port;
             m_users = users;
             m_hosts = hosts;
             m_maxSessions = maxSessions;
@@ -52,13 +54,12 @@ namespace MediaServer
             }
         }
 
-        public int Port { get; private set; }
-
         public void Start()
         {
-            m_listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+            m_listener.Prefixes.Add("http://127.0.0.1:" + m_port + "/");
+            m_listener.Prefixes.Add("http://localhost:" + m_port + "/");
             m_listener.Start();
-            Print("listening on ws://127.0.0.1:" + Port + "/ (users: " + string.Join(", ", m_users.Keys) + "; hosts: " + string.Join(", ", m_hosts) + "; sessions: " + m_maxSessions + ")");
+            Print("listening on ws://127.0.0.1:" + m_port + "/ and ws://localhost:" + m_port + "/ (users: " + string.Join(", ", m_users.Keys) + "; hosts: " + string.Join(", ", m_hosts) + "; sessions: " + m_maxSessions + ")");
             Task.Run(AcceptLoop);
         }
 

@@ -1,3 +1,5 @@
+// Stand-in for the media server that CaltaZo's MediaLink connects to: the console program that
+// starts MediaServer from its command line and relays standard input to it.
 using System;
 using System.Collections.Generic;
 using System.Threading;

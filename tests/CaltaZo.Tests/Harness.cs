@@ -44,7 +44,7 @@ namespace CaltaZo.Tests
 
             Server = new MediaServer.MediaServer(port, new Dictionary<string, string> { { "alice", "secret" }, { "bob", "b0b" } }, new[] { Host }, maxSessions);
             Server.Start();
-            Url = "ws://127.0.0.1:" + port + "/";
+            Url = "ws://localhost:" + port + "/";
         }
 
         public MediaServer.MediaServer Server { get; private set; }

@@ -42,6 +42,11 @@ namespace CaltaZo.Tests
                 Assert.Null(client.Link.m_conference);
                 Assert.DoesNotContain("Connected", client.Statuses);
                 client.Link.Disconnect();
+                Assert.False(client.Link.Connected);
+
+                client.Link.Connect("alice", "secret");
+                client.WaitFor("Connected");
+                client.Link.Disconnect();
             }
         }
 
@@ -55,6 +60,18 @@ namespace CaltaZo.Tests
                 Client client = new Client(server, host);
                 client.Link.Connect(user, password);
                 client.WaitFor(error);
+                client.AssertCleanedUp();
+            }
+        }
+
+        [Fact]
+        public void ResponseWithoutStatusCodeIsNotSuccess()
+        {
+            using (TestServer server = new TestServer())
+            {
+                Client client = Client.Connected(server);
+                server.Server.Broadcast("{\"__type\":\"HmpElements.Server.TALVIRIASocketResponse\",\"version\":1}");
+                client.WaitFor("ERROR: Could not connect to server (socket error 0)");
                 client.AssertCleanedUp();
             }
         }
@@ -81,8 +98,24 @@ namespace CaltaZo.Tests
             Client client = Client.Connected(server);
             server.Dispose();
             client.AssertCleanedUp();
-            // WebSocket4Net reports the lost connection as closed; the UWP socket as an error.
-            Assert.Contains(client.Statuses[client.Statuses.Count - 1], new[] { "Disconnected", "ERROR: Error talking to server" });
+#if UWP
+            // The UWP socket reports the lost connection as an error.
+            Assert.Equal("ERROR: Error talking to server", client.Statuses[client.Statuses.Count - 1]);
+#else
+            // WebSocket4Net reports the lost connection as closed.
+            Assert.Equal("Disconnected", client.Statuses[client.Statuses.Count - 1]);
+#endif
+        }
+
+        [Fact]
+        public void NothingListeningReportsAnErrorAndCleansUp()
+        {
+            TestServer server = new TestServer();
+            server.Dispose();
+            Client client = new Client(server);
+            client.Link.Connect("alice", "secret");
+            client.WaitFor("ERROR: Error talking to server");
+            client.AssertCleanedUp();
         }
 
         [Fact]
@@ -106,12 +139,6 @@ namespace CaltaZo.Tests
                 Assert.Equal("1", received.Value["version"]);
                 Assert.Equal(received.Key, received.Value["message"]);
 
-                server.Server.Broadcast("{\"__type\":\"HmpElements.Server.TALVIRIAApplicationMessage\",\"version\":1,\"message\":\"{}\",\"from\":\"operator\"}");
-                Assert.True(alice.ApplicationMessages.TryTake(out received, 10000));
-                Assert.Equal("operator", received.Value["from"]);
-                Assert.Equal(4, received.Value.Count);
-                Assert.True(bob.ApplicationMessages.TryTake(out received, 10000));
-
                 server.Server.Broadcast("{\"__type\":\"HmpElements.Server.TALVIRIAApplicationMessage\",\"version\":1,\"message\":\" \"}");
                 Assert.False(bob.ApplicationMessages.TryTake(out received, 500));
                 alice.Link.Disconnect();
@@ -132,7 +159,6 @@ namespace CaltaZo.Tests
                 Assert.True(muted >= 0);
                 Assert.True(log.Text.IndexOf("local audio unmuted.") > muted);
                 client.Link.Disconnect();
-                client.Link.Mute();
             }
         }
 
@@ -203,7 +229,8 @@ namespace CaltaZo.Tests
             Assert.Equal(string.Empty, link.GetMessageValue(message, "missing"));
             Assert.Null(link.GetMessageValue((JObject)null, "s"));
             Assert.Equal(42, link.GetMessageIntValue(message, "n"));
-            Assert.Equal(0, link.GetMessageIntValue(message, "s"));
+            Assert.Equal(-1, link.GetMessageIntValue(message, "s"));
+            Assert.Equal(-1, link.GetMessageIntValue((JToken)message, "missing"));
             Assert.True(link.GetMessageBoolValue((JToken)message, "b"));
             Assert.Equal(new DateTime(2024, 3, 5, 7, 8, 9, DateTimeKind.Utc), link.GetMessageDateTimeValue(message, "d").ToUniversalTime());
             Assert.Equal(2, link.GetMessageListValue(message, "l").Count);

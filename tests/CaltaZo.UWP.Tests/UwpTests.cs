@@ -60,12 +60,15 @@ namespace CaltaZo.Tests
         public void LogsInTheLocalFolder()
         {
             AppLog log = new AppLog();
-            log.Init(LogType.Info, false, false);
+            log.Init(LogType.Info, true, false);
             string id = Guid.NewGuid().ToString("N");
             log.ForceLogMessage(id);
             Assert.Equal(Windows.Storage.ApplicationData.Current.LocalFolder.Path, Path.GetDirectoryName(log.GetLogFile()));
+            // The file stays open; each write reaches the disk all the same.
             Assert.Contains(id, File.ReadAllText(log.GetLogFile()));
-            Assert.Contains(id, log.GetCurrentLogText());
+            log.ForceLogMessage(id + " again");
+            Assert.Contains(id + " again", File.ReadAllText(log.GetLogFile()));
+            log.Close();
         }
     }
 }

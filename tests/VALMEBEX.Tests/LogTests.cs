@@ -38,12 +38,7 @@ namespace VALMEBEX.Tests
             Log.Provider = provider;
             Log.Debug("d");
             Log.Info("i");
-            Log.Warn("w", new Exception("x"));
-            Log.Fatal("f");
-            Assert.Equal(new[] { "DEBUG d", "INFO  i", "WARN  w / x", "FATAL f" }, provider.Lines);
-
-            Log.Provider = null;
-            Assert.IsType<NullLogProvider>(Log.Provider);
+            Assert.Equal(new[] { "DEBUG d", "INFO  i" }, provider.Lines);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -88,7 +89,6 @@ namespace VALMEBEX.Tests
             });
             Assert.True(Wait.For(opened));
             Assert.True(socket.IsOpen);
-            Assert.False(socket.Secure);
             Assert.Equal("header seen", received.Take().TextMessage);
 
             socket.Send(new WebSocketSendArgs { TextMessage = "hello" });
@@ -103,6 +103,24 @@ namespace VALMEBEX.Tests
             socket.Close(new WebSocketCloseArgs { StatusCode = WebSocketStatusCode.GoingAway, Reason = "done", OnComplete = closed.SetResult });
             Assert.Equal(WebSocketStatusCode.Normal, Wait.For(closed).StatusCode);
             Assert.False(socket.IsOpen);
+        }
+
+        [Fact]
+        public void SilentServerEndsTheStreamOnlyWhenStreamTimeoutIsSet()
+        {
+            WebSocket timed = new WebSocket(_Server.WsUrl);
+            WebSocket untimed = new WebSocket(_Server.WsUrl);
+            TaskCompletionSource<WebSocketStreamFailureArgs> timedFailure = new TaskCompletionSource<WebSocketStreamFailureArgs>();
+            TaskCompletionSource<WebSocketStreamFailureArgs> untimedFailure = new TaskCompletionSource<WebSocketStreamFailureArgs>();
+            timed.Open(new WebSocketOpenArgs { StreamTimeout = 300, OnSuccess = (e) => { }, OnStreamFailure = timedFailure.SetResult });
+            untimed.Open(new WebSocketOpenArgs { StreamTimeout = 0, OnSuccess = (e) => { }, OnStreamFailure = untimedFailure.SetResult });
+
+            Thread.Sleep(1500);
+            Assert.Contains("timed out", Wait.For(timedFailure).Exception.Message);
+            Assert.False(timed.IsOpen);
+            Assert.False(untimedFailure.Task.IsCompleted);
+            Assert.True(untimed.IsOpen);
+            untimed.Close();
         }
 
         [Fact]

@@ -102,11 +102,10 @@ namespace VALMEBEX.Tests
                 int n = randomizer.Next(5, 8);
                 Assert.InRange(n, 5, 7);
                 Assert.InRange(randomizer.Next(3), 0, 2);
-                double d = LockedRandomizer.NextDouble();
+                double d = randomizer.NextDouble();
                 Assert.True(d >= 0 && d < 1);
-                Assert.True(LockedRandomizer.NextLong() >= 0);
             }
-            string s = LockedRandomizer.RandomString(32);
+            string s = randomizer.RandomString(32);
             Assert.Equal(32, s.Length);
             Assert.Matches("^[A-Za-z0-9]+$", s);
             byte[] buffer = new byte[64];

@@ -320,6 +320,7 @@ namespace CaltaZo
                         }
                     }
 
+                    m_flushed = false;
                     forceFlush = true;
                     if (forceFlush)
                         FlushLog();

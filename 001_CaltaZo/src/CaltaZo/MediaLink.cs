@@ -79,6 +79,7 @@ namespace CaltaZo
         {
             // Connected is reset here and only set again by LogLinkUp once the media link is up.
             m_connected = false;
+            m_noAudio = false;
             RaiseConnectionStatusEvent(true, "Opening microphone...");
 
             this.m_userID = userID;
@@ -586,7 +587,7 @@ namespace CaltaZo
 			string value = this.GetMessageValue(message, name);
 
 			int iValue = -1;
-			int.TryParse(value, out iValue);
+			if (!int.TryParse(value, out iValue)) iValue = -1;
 
 			return iValue;
 		}
@@ -596,7 +597,7 @@ namespace CaltaZo
 			string value = this.GetMessageValue(message, name);
 
 			int iValue = -1;
-			int.TryParse(value, out iValue);
+			if (!int.TryParse(value, out iValue)) iValue = -1;
 
 			return iValue;
 		}
@@ -792,6 +793,7 @@ namespace CaltaZo
                     CommonHelper.Instance.Logger.LogException(e, "MediaLink.CleanUp()", "Could not clear web socket");
                 }
                 m_webSocket = null;
+                m_connected = false;
             }
 
             CommonHelper.Instance.Logger.LogMessage("MediaLink.CleanUp()", "Done cleaning up", LogType.Info);

@@ -66,9 +66,22 @@ namespace TALVIRIA.WebSocket.UWP
                 if (!string.IsNullOrWhiteSpace(m_Origin))
                     messageWebSocket.SetRequestHeader("Origin", m_Origin);
 
-                // Open runs as async void, so a failed connect is not reported through Error and
-                // cannot be caught by the caller; the writer stays null until this succeeds.
-                await messageWebSocket.ConnectAsync(m_Server);
+                // Open runs as async void, so a failed connect is reported through Error, as a
+                // failed send is; the writer stays null until this succeeds.
+                try
+                {
+                    await messageWebSocket.ConnectAsync(m_Server);
+                }
+                catch (Exception ex)
+                {
+                    if (Error != null)
+                    {
+                        var args = new SocketErrorEventArgs();
+                        args.Exception = ex;
+                        this.Error(this, args);
+                    }
+                    return;
+                }
                 // Buffer any data we want to send.
                 messageWriter = new DataWriter(messageWebSocket.OutputStream);
             }
