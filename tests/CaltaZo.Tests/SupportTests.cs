@@ -124,11 +124,13 @@ namespace CaltaZo.Tests
         }
 
         [Fact]
-        public void CloseLeavesEveryLineWrittenInTheFile()
+        public void FlushAndCloseLeaveEveryLineWrittenInTheFile()
         {
             string id = Guid.NewGuid().ToString("N");
             AppLog logger = CommonHelper.Instance.Logger;
             logger.LogMessage("Test.Close", id, LogType.Exception);
+            logger.FlushLog();
+            Assert.Contains(id, File.ReadAllText(logger.GetLogFile()));
 
             CommonHelper.Instance.Close();
             string text = File.ReadAllText(logger.GetLogFile());
