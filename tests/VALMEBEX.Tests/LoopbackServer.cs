@@ -94,9 +94,14 @@ namespace VALMEBEX.Tests
             context.Response.Close();
         }
 
+        /// <summary>
+        /// HttpListener's Close can throw for a connection whose client aborted (as a stream timeout
+        /// does); the listener is closed all the same.
+        /// </summary>
         public void Dispose()
         {
-            _Listener.Close();
+            try { _Listener.Close(); }
+            catch (ObjectDisposedException) { }
         }
     }
 
