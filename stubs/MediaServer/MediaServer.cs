@@ -74,7 +74,8 @@ namespace MediaServer
 
         public void Dispose()
         {
-            m_listener.Close();
+            try { m_listener.Close(); }
+            catch (ObjectDisposedException) { }
             lock (m_sessions)
             {
                 foreach (Session session in m_sessions)
