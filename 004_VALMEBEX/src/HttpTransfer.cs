@@ -79,10 +79,13 @@ namespace VALMEBEX
             }
             catch (Exception exception)
             {
-                // A synchronous failure here calls the caller directly. In this path FinishRequest
-                // and OnSendFinish are not raised and the stored callback is not removed.
+                // A synchronous failure finishes the request as a completion does. Once the
+                // stored callback is gone it has already run, so its own exception goes back to
+                // the caller rather than calling it twice.
+                if (requestArgs.GetDynamicValue(HttpTransferCallbackKey) == null)
+                    throw;
                 HttpResponseArgs responseArgs = new HttpResponseArgs(requestArgs) { Exception = exception };
-                callback(responseArgs);
+                SendAsyncCallback(responseArgs);
             }
         }
 

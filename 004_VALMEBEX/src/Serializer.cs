@@ -460,9 +460,30 @@ namespace VALMEBEX
                 }
                 else
                 {
-                    strings = arrayJson.Split(',');
+                    // Only a comma outside quotes ends an element, so ["a,b","c"] gives a,b and c.
+                    List<string> items = new List<string>();
+                    char quote = '\0';
+                    int start = 0;
+                    for (int i = 0; i < arrayJson.Length; i++)
+                    {
+                        char c = arrayJson[i];
+                        if (quote != '\0' && c == '\\')
+                            i++;
+                        else if (quote != '\0' && c == quote)
+                            quote = '\0';
+                        else if (quote == '\0' && (c == '\"' || c == '\''))
+                            quote = c;
+                        else if (quote == '\0' && c == ',')
+                        {
+                            items.Add(arrayJson.Substring(start, i - start));
+                            start = i + 1;
+                        }
+                    }
+                    items.Add(arrayJson.Substring(start));
+                    strings = items.ToArray();
+                    // A null element, written as the literal null, reads back as null.
                     for (int i = 0; i < strings.Length; i++)
-                        strings[i] = UnescapeString(TrimQuotes(strings[i].Trim()));
+                        strings[i] = strings[i].Trim() == "null" ? null : UnescapeString(TrimQuotes(strings[i].Trim()));
                 }
             }
             else 
@@ -1089,7 +1110,9 @@ namespace VALMEBEX
             {
                 char c = text[i];
 
-                if (c >= 0x7f)
+                // Control characters with no short escape in the switch below are written as
+                // \u escapes too.
+                if (c >= 0x7f || (c < 0x20 && "\b\f\n\r\t".IndexOf(c) < 0))
                 {
                     if (start != -1)
                     {
@@ -1166,8 +1189,6 @@ namespace VALMEBEX
                         }
                         sb.Append("\\/");
                         break;
-                    // Other control characters below 0x20 are not handled by this switch and are
-                    // copied as they are.
                     default:
                         if (start == -1)
                         {

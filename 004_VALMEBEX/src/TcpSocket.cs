@@ -23,6 +23,15 @@ namespace VALMEBEX
 		private byte[] ReceiveBuffer = new byte[65536];
 		
 		/// <summary>
+		/// Under a lock on ReceiveBuffer: the receive the outstanding read reports to, whether a
+		/// read is outstanding, and a read that finished after its receive timed out, kept for the
+		/// next receive.
+		/// </summary>
+		private TcpReceiveArgs _ReceiveArgs;
+		private bool _Reading;
+		private System.IAsyncResult _UnclaimedRead;
+		
+		/// <summary>
 		/// Key under which the pending operation's timer is parked on its args so the completion
 		/// callback can find and stop it.
 		/// </summary>
@@ -403,6 +412,25 @@ namespace VALMEBEX
 				receiveArgs.SetDynamicValue(TimerKey, timer);
 			}
 			
+			// A read left by a receive that timed out is not doubled: it reports to this receive,
+			// and the bytes it brought in meanwhile are handed over now.
+			
+			System.IAsyncResult unclaimedRead;
+			lock (ReceiveBuffer)
+			{
+				_ReceiveArgs = receiveArgs;
+				unclaimedRead = _UnclaimedRead;
+				_UnclaimedRead = null;
+				if (_Reading && unclaimedRead == null)
+					return;
+				_Reading = true;
+			}
+			if (unclaimedRead != null)
+			{
+				ReceiveAsyncCallback(unclaimedRead);
+				return;
+			}
+			
 			// Start the asynch process.
 
 			try
@@ -413,6 +441,8 @@ namespace VALMEBEX
 			}
 			catch (System.Exception ex)
 			{
+				_Reading = false;
+				
 				// Ensure timer hasn't already fired.
 				
 				if (timer == null || timer.Stop())
@@ -425,7 +455,10 @@ namespace VALMEBEX
 		
 		private void ReceiveAsyncCallback(System.IAsyncResult result)
 		{
-			TcpReceiveArgs receiveArgs = (TcpReceiveArgs)result.AsyncState;
+			// The read reports to the latest receive, which may have replaced one that timed out.
+			TcpReceiveArgs receiveArgs;
+			lock (ReceiveBuffer)
+				receiveArgs = _ReceiveArgs;
 			
 			// Grab the timer if there is one.
 			
@@ -441,6 +474,8 @@ namespace VALMEBEX
 			
 			if (timer == null || timer.Stop())
 			{
+				_Reading = false;
+				
 				// Check that the socket hasn't already been closed.
 			
 				if (_IsClosed)
@@ -475,6 +510,20 @@ namespace VALMEBEX
 						RaiseReceiveComplete(receiveArgs);
 					}
 				}
+			}
+			else
+			{
+				// That receive timed out: the read waits for the next receive, or goes to one that
+				// came in meanwhile.
+				lock (ReceiveBuffer)
+				{
+					if (_ReceiveArgs == receiveArgs)
+					{
+						_UnclaimedRead = result;
+						return;
+					}
+				}
+				ReceiveAsyncCallback(result);
 			}
 		}
 		

@@ -50,11 +50,11 @@ namespace VALMEBEX
             {
                 // The text gathered so far is replayed once, under the same lock as WriteLine, so
                 // no line is missed or delivered twice. The trailing newline is dropped to match
-                // the per-line callback format.
+                // the per-line callback format. Setting null detaches the callback.
                 lock (_TextLock)
                 {
                     string initialText = _Text.ToString();
-                    if (string.IsNullOrEmpty(initialText) == false)
+                    if (value != null && string.IsNullOrEmpty(initialText) == false)
                     {
                         if (initialText.EndsWith("\n"))
                         {

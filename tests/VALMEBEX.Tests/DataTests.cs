@@ -36,6 +36,14 @@ namespace VALMEBEX.Tests
         }
 
         [Fact]
+        public void DeinterleaveReadsLengthBytesFromInputStart()
+        {
+            byte[] received = new byte[6];
+            Binary.Deinterleave(new byte[] { 9, 9, 1, 11, 2, 22, 3, 33 }, 2, received, 0, 6, false);
+            Assert.Equal(new byte[] { 1, 2, 3, 11, 22, 33 }, received);
+        }
+
+        [Fact]
         public void TooSmallOutputIsLoggedAndLeftAlone()
         {
             byte[] received = new byte[2];
@@ -118,6 +126,7 @@ namespace VALMEBEX.Tests
             Assert.Equal(ann.Name, back.Name);
             Assert.Equal(3, back.Age);
             Assert.Equal(new[] { "a", "b" }, back.Tags);
+            Assert.Equal(new[] { "a,b", "c" }, Serializer.DeserializeStringArray(Serializer.SerializeStringArray(new[] { "a,b", "c" })));
 
             string array = Serializer.SerializeObjectArrayFast(new[] { ann, new Person { Name = "Bo" } }, Person.Write);
             List<Person> people = Serializer.DeserializeObjectArrayFast(array, () => new Person(), Person.Read);

@@ -75,6 +75,9 @@ namespace VALMEBEX.Tests
             Assert.Contains("kept\nSystem.Exception: boom", provider.Text);
             Assert.DoesNotContain("dropped", provider.Text);
             Assert.Single(seen);
+            provider.Callback = null;
+            provider.Error("detached");
+            Assert.Single(seen);
             Assert.Equal(provider.Text, provider.Clear());
             Assert.Equal(string.Empty, provider.Text);
         }

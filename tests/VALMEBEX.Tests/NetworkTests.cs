@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
 using System.Threading;
@@ -54,6 +55,26 @@ namespace VALMEBEX.Tests
             Assert.Equal("?x=1&y=2", Wait.For(get).TextContent);
             Assert.Equal("body", Wait.For(post).TextContent);
             Assert.Equal(404, Wait.For(missing).StatusCode);
+        }
+
+        [Fact]
+        public void AsyncFailureBeforeSendingCallsBackOnceAndFinishesTheRequest()
+        {
+            object sender = new object();
+            int finished = 0;
+            SingleAction<HttpSendFinishArgs> onFinish = (e) => { if (e.Sender == sender) finished++; };
+            HttpTransfer.OnSendFinish += onFinish;
+            try
+            {
+                List<HttpResponseArgs> responses = new List<HttpResponseArgs>();
+                new HttpWebRequestTransfer().SendAsync(new HttpRequestArgs { Url = "not a url", Sender = sender }, responses.Add);
+                Assert.IsType<UriFormatException>(Assert.Single(responses).Exception);
+                Assert.Equal(1, finished);
+            }
+            finally
+            {
+                HttpTransfer.OnSendFinish -= onFinish;
+            }
         }
 
         [Fact]
@@ -181,6 +202,18 @@ namespace VALMEBEX.Tests
             Assert.True(Wait.For(sent));
             Assert.Equal("pong", Receive(client));
 
+            // After a receive times out, the next receive gets what comes later, whether it comes
+            // before or after that receive is made.
+            TimeOutReceive(client);
+            peer.Send(Encoding.ASCII.GetBytes("late"));
+            Thread.Sleep(300);
+            Assert.Equal("late", Receive(client));
+            TimeOutReceive(client);
+            TaskCompletionSource<byte[]> waiting = new TaskCompletionSource<byte[]>();
+            client.ReceiveAsync(new TcpReceiveArgs(null, 5000) { OnSuccess = (e) => waiting.SetResult(e.Buffer), OnFailure = (e) => waiting.SetException(e.Exception) });
+            peer.Send(Encoding.ASCII.GetBytes("later"));
+            Assert.Equal("later", Encoding.ASCII.GetString(Wait.For(waiting)));
+
             peer.Close();
             client.Close();
             server.Close();
@@ -192,6 +225,13 @@ namespace VALMEBEX.Tests
             TaskCompletionSource<byte[]> received = new TaskCompletionSource<byte[]>();
             socket.ReceiveAsync(new TcpReceiveArgs(null, 5000) { OnSuccess = (e) => received.SetResult(e.Buffer), OnFailure = (e) => received.SetException(e.Exception) });
             return Encoding.ASCII.GetString(Wait.For(received));
+        }
+
+        private static void TimeOutReceive(TcpSocket socket)
+        {
+            TaskCompletionSource<bool> timedOut = new TaskCompletionSource<bool>();
+            socket.ReceiveAsync(new TcpReceiveArgs(null, 200) { OnSuccess = (e) => timedOut.SetResult(false), OnFailure = (e) => timedOut.SetResult(e.TimedOut) });
+            Assert.True(Wait.For(timedOut));
         }
 
         [Fact]
