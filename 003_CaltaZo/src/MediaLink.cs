@@ -874,7 +874,7 @@ namespace CaltaZo
         private void RaiseConnectionStatusEvent(bool connected, string status)
         {
             if (OnConnectionStatus != null)
-                OnConnectionStatus(connected, status, true); //if it's false, it's an error
+                OnConnectionStatus(connected, status, false); //if it's true, it's an error
         }
 
         /// <summary>
@@ -885,7 +885,7 @@ namespace CaltaZo
         private void RaiseConnectionErrorEvent(bool connected, string status)
         {
             if (OnConnectionStatus != null)
-                OnConnectionStatus(connected, "ERROR: " + status, false); //if it's false, it's an error
+                OnConnectionStatus(connected, "ERROR: " + status, true); //if it's true, it's an error
         }
 
         #endregion

@@ -35,12 +35,15 @@ namespace CaltaZo.Tests
     {
         public const string Host = "caltazo.test";
 
-        public TestServer(int maxSessions = 5)
+        public TestServer(int maxSessions = 5, int port = 0)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
 
             Server = new MediaServer.MediaServer(port, new Dictionary<string, string> { { "alice", "secret" }, { "bob", "b0b" } }, new[] { Host }, maxSessions);
             Server.Start();
@@ -66,12 +69,13 @@ namespace CaltaZo.Tests
         private readonly BlockingCollection<string> m_statuses = new BlockingCollection<string>();
         public readonly List<string> Statuses = new List<string>();
         public readonly List<string> Errors = new List<string>();
+        public readonly List<string> StatusesFlaggedAsErrors = new List<string>();
         public readonly BlockingCollection<KeyValuePair<string, Dictionary<string, string>>> ApplicationMessages = new BlockingCollection<KeyValuePair<string, Dictionary<string, string>>>();
 
         public Client(TestServer server, string host = TestServer.Host)
         {
             Link = new MediaLink(server.Url, host, "127.0.0.1:3478");
-            Link.OnConnectionStatus += (connected, status, isError) => { lock (Statuses) Statuses.Add(status); m_statuses.Add(status); };
+            Link.OnConnectionStatus += (connected, status, isError) => { lock (Statuses) { Statuses.Add(status); if (isError) StatusesFlaggedAsErrors.Add(status); } m_statuses.Add(status); };
             Link.OnError += (message) => { lock (Errors) Errors.Add(message); };
             Link.OnApplicationMessage += (message, properties) => ApplicationMessages.Add(new KeyValuePair<string, Dictionary<string, string>>(message, properties));
         }

@@ -20,6 +20,7 @@ namespace CaltaZo.Tests
 
                 Assert.True(client.Link.Connected);
                 Assert.Equal(new[] { "Opening microphone...", "Opened microphone; Connecting to server...", "Connecting...", "Connected to server", "Authenticating...", "Authenticated", "Connected" }, client.Statuses);
+                Assert.Empty(client.StatusesFlaggedAsErrors);
                 Assert.Single(client.Link.m_conference.GetLinks());
                 Assert.Contains("link to peer", log.Text);
                 Assert.Contains(" is up.", log.Text);
@@ -61,6 +62,7 @@ namespace CaltaZo.Tests
                 client.Link.Connect(user, password);
                 client.WaitFor(error);
                 client.AssertCleanedUp();
+                Assert.Equal(new[] { error }, client.StatusesFlaggedAsErrors);
             }
         }
 

@@ -44,6 +44,35 @@ namespace CaltaZo.Tests
         }
 
         [Fact]
+        public void OpenConnectsAgainAfterAFailedConnectAndOpensOnceWhileConnecting()
+        {
+            TestServer gone = new TestServer();
+            gone.Dispose();
+            TALVIRIA.WebSocket.UWP.WebSocket socket = new TALVIRIA.WebSocket.UWP.WebSocket(gone.Url, TestServer.Host);
+            ManualResetEventSlim failed = new ManualResetEventSlim();
+            int opened = 0;
+            BlockingCollection<string> received = new BlockingCollection<string>();
+            socket.Error = (sender, e) => failed.Set();
+            socket.Opened += (sender, e) => Interlocked.Increment(ref opened);
+            socket.MessageReceived = (sender, e) => received.Add(e.Message);
+            socket.Open();
+            Assert.True(failed.Wait(10000));
+
+            using (TestServer server = new TestServer(5, new Uri(gone.Url).Port))
+            {
+                socket.Open();
+                socket.Open();
+                Client.Eventually(() => opened > 0);
+                socket.Send("{\"__type\":\"HmpElements.Server.TALVIRIASocketHandshake\",\"version\":1,\"url\":\"other.host\"}");
+                string reply;
+                Assert.True(received.TryTake(out reply, 10000));
+                Assert.Contains("\"statusCode\":488", reply);
+                Assert.Equal(1, opened);
+                socket.Close();
+            }
+        }
+
+        [Fact]
         public void SendBeforeOpenIsReportedThroughError()
         {
             TALVIRIA.WebSocket.UWP.WebSocket socket = new TALVIRIA.WebSocket.UWP.WebSocket("ws://127.0.0.1:1/", null);

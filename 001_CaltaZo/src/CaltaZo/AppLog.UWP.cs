@@ -298,9 +298,9 @@ namespace CaltaZo
             // thread. This does not deadlock because Monitor locks are reentrant.
             lock (m_threadLocker)
             {
-                StreamWriter writer = GetOpenedWriter();
                 try
                 {
+                    StreamWriter writer = GetOpenedWriter();
                     if (forceWrite)
                     {
                         // The timestamp has hundredths of a second, for example "HH:mm:ss.ff"

@@ -26,17 +26,20 @@ namespace CaltaZo
         {
             get
             {
-                // The logger is created lazily on first use and without a lock, so two threads
-                // touching it first at the same moment could each create one.
-                if (m_logger == null)
+                // The logger is created lazily on first use, under the lock, so two threads
+                // touching it first at the same moment share one.
+                lock (syncRoot)
                 {
-                    m_logger = new AppLog();
-                    // The level is Exception, so only exceptions and forced messages get through
-                    // by default.
-                    m_logger.Init(LogType.Exception, true, false);
-                    m_logger.DeleteOldLogs();
+                    if (m_logger == null)
+                    {
+                        m_logger = new AppLog();
+                        // The level is Exception, so only exceptions and forced messages get through
+                        // by default.
+                        m_logger.Init(LogType.Exception, true, false);
+                        m_logger.DeleteOldLogs();
+                    }
+                    return m_logger;
                 }
-                return m_logger;
             }
         }
 

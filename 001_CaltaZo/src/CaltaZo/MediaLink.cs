@@ -920,13 +920,13 @@ namespace CaltaZo
         private void RaiseConnectionStatusEvent(bool connected, string status)
         {
             if (this.OnConnectionStatus != null)
-                this.OnConnectionStatus(connected, status, true);
+                this.OnConnectionStatus(connected, status, false);
         }
 
         private void RaiseConnectionErrorEvent(bool connected, string status)
         {
             if (this.OnConnectionStatus != null)
-                this.OnConnectionStatus(connected, "ERROR: " + status, false);
+                this.OnConnectionStatus(connected, "ERROR: " + status, true);
         }
 
         #endregion

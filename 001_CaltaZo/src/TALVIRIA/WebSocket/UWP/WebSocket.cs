@@ -42,6 +42,12 @@ namespace TALVIRIA.WebSocket.UWP
         }
         void MessageWebSocket_Closed(IWebSocket sender, WebSocketClosedEventArgs args)
         {
+            // A socket the server closed is let go, so the next Open connects again.
+            if (sender == messageWebSocket)
+            {
+                messageWebSocket = null;
+                messageWriter = null;
+            }
             if (Closed != null)
             {
                 EventArgs e = new EventArgs();
@@ -67,13 +73,15 @@ namespace TALVIRIA.WebSocket.UWP
                     messageWebSocket.SetRequestHeader("Origin", m_Origin);
 
                 // Open runs as async void, so a failed connect is reported through Error, as a
-                // failed send is; the writer stays null until this succeeds.
+                // failed send is, and the socket is let go so a later Open connects again; the
+                // writer stays null until this succeeds.
                 try
                 {
                     await messageWebSocket.ConnectAsync(m_Server);
                 }
                 catch (Exception ex)
                 {
+                    messageWebSocket = null;
                     if (Error != null)
                     {
                         var args = new SocketErrorEventArgs();
@@ -85,8 +93,11 @@ namespace TALVIRIA.WebSocket.UWP
                 // Buffer any data we want to send.
                 messageWriter = new DataWriter(messageWebSocket.OutputStream);
             }
-            // Opened fires whenever Open is called, including when a socket already exists, and
-            // any exception from a listener is swallowed here.
+            // An Open made while another is still connecting leaves Opened to that one.
+            else if (messageWriter == null)
+                return;
+            // Opened fires for every Open on a connected socket, and any exception from a
+            // listener is swallowed here.
             try
             {
                 if (Opened != null)
@@ -130,11 +141,13 @@ namespace TALVIRIA.WebSocket.UWP
 
         public void Close()
         {
-            // Code 1000 is the normal-closure status; calling Close twice, or before Open,
-            // dereferences a null socket.
-            messageWebSocket.Close(1000, "Closed due to user request.");
-            // Clearing the field lets a later Open build a fresh socket.
+            // Code 1000 is the normal-closure status; Close with no socket (twice, before Open, or
+            // after a failed connect or a close by the server) does nothing.
+            if (messageWebSocket != null)
+                messageWebSocket.Close(1000, "Closed due to user request.");
+            // Clearing the fields lets a later Open build a fresh socket and writer.
             messageWebSocket = null;
+            messageWriter = null;
         }
 
         private void MessageReceivedInternal(MessageWebSocket sender, MessageWebSocketMessageReceivedEventArgs args)
