@@ -353,12 +353,12 @@ namespace CaltaZo
 
             lock (m_threadLocker)
             {
-                // GetOpenedWriter runs before the try below, so a failure to open always surfaces
-                // as IOException, even with m_supressExceptions set.
-                StreamWriter writer = GetOpenedWriter();
-
                 try
                 {
+                    // A failure to open is handled like a failure to write, so m_supressExceptions
+                    // covers it too.
+                    StreamWriter writer = GetOpenedWriter();
+
                     if (forceWrite)
                     {
                         // Forced entries carry only the timestamp and details; callingMethod and

@@ -29,14 +29,17 @@ namespace CaltaZo
             {
                 // The logger is created on first use. It keeps its file open between writes and
                 // throws on write failures. Logs older than seven days are pruned once per
-                // creation.
-                if (m_logger == null)
+                // creation. The lock lets only one thread create it.
+                lock (syncRoot)
                 {
-                    m_logger = new AppLog();
-                    m_logger.Init(LogType.Exception, true, false);
-                    m_logger.DeleteOldLogs();
+                    if (m_logger == null)
+                    {
+                        m_logger = new AppLog();
+                        m_logger.Init(LogType.Exception, true, false);
+                        m_logger.DeleteOldLogs();
+                    }
+                    return m_logger;
                 }
-                return m_logger;
             }
         }
 
@@ -253,7 +256,7 @@ namespace CaltaZo
             DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0);
             DateTime linkTimeStamp = epoch.AddSeconds(BitConverter.ToInt32(b, BitConverter.ToInt32(b, 60) + 8));
 
-            return linkTimeStamp.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(linkTimeStamp).Hours);
+            return linkTimeStamp.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(linkTimeStamp).TotalHours);
         }
 
         private string GetAssemblyVersion(Assembly assembly)

@@ -252,12 +252,12 @@ namespace CaltaZo
             {
                 if (pair.Key == "version") // VERSION is always a number
                     sbAppMessage.Append(string.Format(" \\\"{0}\\\": {1},", pair.Key, pair.Value));
-                else
-                    sbAppMessage.Append(string.Format(" \\\"{0}\\\": \\\"{1}\\\",", pair.Key, pair.Value));                    
+                else //the value's backslashes and quotes are escaped for the inner JSON, then for this string
+                    sbAppMessage.Append(string.Format(" \\\"{0}\\\": \\\"{1}\\\",", pair.Key, pair.Value.Replace("\\", "\\\\\\\\").Replace("\"", "\\\\\\\"")));                    
             }
             
             //Remove last comma
-            if (sbAppMessage.Length > 5)
+            if (values.Count > 0)
                 sbAppMessage = sbAppMessage.Remove(sbAppMessage.Length-1, 1);
 
             sbAppMessage.Append(" } \" } ");
@@ -516,7 +516,7 @@ namespace CaltaZo
         private void HandleSocketSDP(JObject message)
         {
             var sdpMessage = GetMessageValue(message, "sdp");
-            sdpMessage.Replace("\r\n", "\n");
+            sdpMessage = sdpMessage.Replace("\r\n", "\n");
 
             OfferAnswer offerAnswer = new OfferAnswer();
             offerAnswer.IsOffer = false;
