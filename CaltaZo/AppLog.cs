@@ -497,66 +497,66 @@ namespace CaltaZo
         /// "Name = ". Any exception, such as reading an indexed property with no index, replaces
         /// the whole dump with an error text.
         /// </summary>
-        public string GetClassPublicProperties(Object xprtClass)
+        public string GetClassPublicProperties(Object detailClass)
         {
-            if (xprtClass == null)
+            if (detailClass == null)
                 return string.Empty;
 
             try
             {
                 StringBuilder builder = new StringBuilder();
 
-                Type type = xprtClass.GetType();
+                Type type = detailClass.GetType();
                 PropertyInfo[] infos = type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty);
 
                 foreach (PropertyInfo info in infos)
                 {
-                    object obj = info.GetValue(xprtClass, null);
+                    object obj = info.GetValue(detailClass, null);
 
                     if (obj != null && (obj is List<int> || obj is List<long> || obj is List<string>))
                     {
-                        StringBuilder l = new StringBuilder();
-                        l.Append(info.Name + " = List");
+                        StringBuilder sbValues = new StringBuilder();
+                        sbValues.Append(info.Name + " = List");
 
                         bool hasValues = false;
                         if (obj is List<long>)
                         {
-                            l.Append("<long>, Values: (");
+                            sbValues.Append("<long>, Values: (");
                             foreach (long i in (obj as List<long>))
                             {
                                 hasValues = true;
-                                l.Append(i.ToString() + ",");
+                                sbValues.Append(i.ToString() + ",");
                             }
                         }
                         else if (obj is List<int>)
                         {
-                            l.Append("<int>, Values: (");
+                            sbValues.Append("<int>, Values: (");
                             foreach (int i in (obj as List<int>))
                             {
                                 hasValues = true;
-                                l.Append(i.ToString() + ",");
+                                sbValues.Append(i.ToString() + ",");
                             }
                         }
                         else
                         {
-                            l.Append("<string>, Values: (");
-                            foreach (string i in (obj as List<string>))
+                            sbValues.Append("<string>, Values: (");
+                            foreach (string s in (obj as List<string>))
                             {
                                 hasValues = true;
-                                l.Append(i + ",");
+                                sbValues.Append(s + ",");
                             }
                         }
 
                         //remove the final comma
-                        if (l[l.Length - 1] == ',')
-                            l.Remove(l.Length - 1, 1);
+                        if (sbValues[sbValues.Length - 1] == ',')
+                            sbValues.Remove(sbValues.Length - 1, 1);
 
                         if (hasValues)
-                            l.Append(")");
+                            sbValues.Append(")");
                         else
-                            l.Append("no values)");
+                            sbValues.Append("no values)");
 
-                        builder.AppendLine(l.ToString());
+                        builder.AppendLine(sbValues.ToString());
                     }
                     else
                         builder.AppendLine(info.Name + " = " + obj);

@@ -62,7 +62,7 @@ namespace CaltaZo
 
         private bool m_noAudio = false;
 
-        private bool m_waitingForConferece = false;
+        private bool m_waitingForConference = false;
         #endregion
 
         #region Events
@@ -463,7 +463,7 @@ namespace CaltaZo
                 }
             }
 
-            if (m_waitingForConferece && !m_noAudio)
+            if (m_waitingForConference && !m_noAudio)
             {
                 CommonHelper.Instance.Logger.LogMessage("MediaLink.HandleSocketResponse()", "We received a Call ID, will start the conference now", LogType.Info);
                 StartConference();
@@ -757,11 +757,11 @@ namespace CaltaZo
             if (m_callID == string.Empty)
             {
                 CommonHelper.Instance.Logger.LogMessage("MediaLink.StartConference()", "Not starting conference yet - no Call ID...", LogType.Info);
-                m_waitingForConferece = true;
+                m_waitingForConference = true;
                 return;
             }
 
-            m_waitingForConferece = false;
+            m_waitingForConference = false;
 
 
             CommonHelper.Instance.Logger.LogMessage("MediaLink.StartConference()", "Creating audio stream and conference from local media", LogType.Info);

@@ -33,11 +33,11 @@ namespace CaltaZo
             m_keepFileOpen = keepFileOpen;
             m_logLevel = logLevel;
             m_initialized = true;
-            string j_path = ApplicationData.Current.LocalFolder.Path;
+            string localFolderPath = ApplicationData.Current.LocalFolder.Path;
             // The date is taken once, at Init, so a session that runs past midnight keeps writing
             // to the file named for the day it started.
             string fileName = $"{DateTime.Now.ToString("yyyyMMdd")}_TorreTroSample_Log.txt";
-            m_fullFileName = Path.Combine(j_path, fileName);
+            m_fullFileName = Path.Combine(localFolderPath, fileName);
         }
         ~AppLog()
         {
@@ -274,11 +274,11 @@ namespace CaltaZo
             if (exception.InnerException != null)
             {
                 Exception iex = exception.InnerException;
-                string treMessage = $"Inner exception of above exception: {iex.Message}";
+                string innerMessage = $"Inner exception of above exception: {iex.Message}";
                 // The inner exception always gets only its lines that have line numbers, and only
                 // one level of nesting is logged.
                 details = GetAllSoureCodeLines(callingMethod, iex.StackTrace);
-                LogMessage(LogType.Exception, treMessage, details, true, false);
+                LogMessage(LogType.Exception, innerMessage, details, true, false);
             }
         }
 
@@ -480,22 +480,22 @@ namespace CaltaZo
             }
         }
 
-        public string GetClassPublicProperties(object xprtClass)
+        public string GetClassPublicProperties(object detailClass)
         {
-            if (xprtClass == null)
+            if (detailClass == null)
                 return String.Empty;
 
             try
             {
                 StringBuilder sb = new StringBuilder("");
-                Type t = xprtClass.GetType();
+                Type t = detailClass.GetType();
                 PropertyInfo[] propinfos = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
                 foreach (PropertyInfo propinfo in propinfos)
                 {
                     // An indexed property throws here because no index is passed. The catch below
                     // then replaces the whole dump with an error text.
-                    object value = propinfo.GetValue(xprtClass, null);
+                    object value = propinfo.GetValue(detailClass, null);
 
                     // Only these three list types have their items expanded. Any other value is
                     // written using its ToString.

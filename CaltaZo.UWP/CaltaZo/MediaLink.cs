@@ -44,7 +44,7 @@ namespace CaltaZo
 		private string m_userID = string.Empty;
 		public string m_password = string.Empty;
         private bool m_noAudio = false;
-        private bool m_waitingForConferece = false;
+        private bool m_waitingForConference = false;
 
         public MediaLink(string webSocketURI, string webSocketHost)
         {
@@ -429,7 +429,7 @@ namespace CaltaZo
             }
 
             // This finishes a StartConference that was put off because no call ID had come in yet.
-            if (this.m_waitingForConferece && !this.m_noAudio)
+            if (this.m_waitingForConference && !this.m_noAudio)
             {
                 CommonHelper.Instance.Logger.LogMessage("MediaLink.HandleSocketResponse()", "We received a Call ID, will start the conference now", LogType.Info);
                 StartConference();
@@ -686,12 +686,12 @@ namespace CaltaZo
 			IBuffer data = CryptographicBuffer.CreateFromByteArray(Encoding.UTF8.GetBytes(m_password));
 			IBuffer encryptedBuffer = CryptographicEngine.Encrypt(rsaKey, data, null);
 
-			string hex = CryptographicBuffer.EncodeToBase64String(encryptedBuffer);
+			string base64EncryptedString = CryptographicBuffer.EncodeToBase64String(encryptedBuffer);
 
-			if (hex.Length % 2 == 1)
-				hex = "0" + hex;
+			if (base64EncryptedString.Length % 2 == 1)
+				base64EncryptedString = "0" + base64EncryptedString;
 
-			return hex;
+			return base64EncryptedString;
 		}
 
 		#endregion
@@ -810,11 +810,11 @@ namespace CaltaZo
             if (this.m_callID == string.Empty)
             {
                 CommonHelper.Instance.Logger.LogMessage("MediaLink.StartConference()", "Not starting conference yet - no Call ID...", LogType.Info);
-                this.m_waitingForConferece = true;
+                this.m_waitingForConference = true;
                 return;
             }
 
-            this.m_waitingForConferece = false;
+            this.m_waitingForConference = false;
 
             CommonHelper.Instance.Logger.LogMessage("MediaLink.StartConference()", "Creating audio stream and conference from local media", LogType.Info);
 
@@ -872,19 +872,19 @@ namespace CaltaZo
 		{
 			CommonHelper.Instance.Logger.LogMessage("MediaLink.SendOfferAnswer()", "SendOffer - " + e.PeerId, LogType.Info);
 
-            string solutionSdp = e.OfferAnswer.SdpMessage;
+            string sdp = e.OfferAnswer.SdpMessage;
 
             // Line endings are normalised to CRLF, which SDP requires. This only happens when no
             // CRLF is present at all, so mixed endings stay as they are.
-            if (!solutionSdp.Contains("\r\n"))
+            if (!sdp.Contains("\r\n"))
             {
-                solutionSdp = solutionSdp.Replace("\n", "\r\n");
+                sdp = sdp.Replace("\n", "\r\n");
             }            
 
 			JObject sdpMessage = new JObject();
 			sdpMessage["__type"] = "HmpElements.Server.TALVIRIASocketSdp";
 			sdpMessage["version"] = 1;
-			sdpMessage["sdp"] = solutionSdp;
+			sdpMessage["sdp"] = sdp;
 			SendSocketMessage(sdpMessage.ToString(Formatting.None));
 		}
 
