@@ -411,7 +411,7 @@ namespace CaltaZo
         private void HandleAuthenticationChallenge(JObject message)
         {
             //Get public key and exponent
-            var publicKey = GetMessageValue(message, "modulus");
+            var modulus = GetMessageValue(message, "modulus");
             var publicExponent = GetMessageValue(message, "publicExponent");
 
             var responseMessageString =
@@ -419,7 +419,7 @@ namespace CaltaZo
                         "\"__type\": \"HmpElements.Server.TALVIRIASocketAuthenticationResponse\", " +
                         "\"version\": 1, " +
                         "\"username\": \"" + m_userID + "\", " +
-                        "\"password\": \"" + EncryptPassword(publicKey, publicExponent) + "\" " +
+                        "\"password\": \"" + EncryptPassword(modulus, publicExponent) + "\" " +
                     "}";
 
             RaiseConnectionStatusEvent(true, "Authenticating...");
