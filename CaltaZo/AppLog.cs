@@ -343,7 +343,7 @@ namespace CaltaZo
         {
             // Compares the enum's integer values, so the filter depends on LogType's declaration
             // order. An entry is kept when its value is at or above m_logLevel.
-            return ((int)logLevel >= (int)m_logLevel);
+            return (logLevel >= m_logLevel);
         }
 
         private void LogMessage(LogType logLevel, string callingMethod, string details, bool forceFlush, bool forceWrite)
@@ -709,13 +709,13 @@ namespace CaltaZo
             switch (level)
             {
                 case VALMEBEX.LogLevel.Trace:
-                    if (!((int)LogType.Debug < (int)m_logLevel))
+                    if (!(LogType.Debug < m_logLevel))
                         CommonHelper.Instance.Logger.ForceLogMessage("IceLinkLogger.Log() [DEBUG] -" + message);
                     break;
                 case VALMEBEX.LogLevel.Verbose:
                 case VALMEBEX.LogLevel.Warning:
                 case VALMEBEX.LogLevel.Content:
-                    if (!((int)LogType.Info < (int)m_logLevel))
+                    if (!(LogType.Info < m_logLevel))
                         CommonHelper.Instance.Logger.ForceLogMessage("IceLinkLogger.Log() [INFO]  - " + message);
                     break;
                 default:
@@ -728,7 +728,7 @@ namespace CaltaZo
         {
             // Goes through LogException, so the entry carries the full stack trace and is flushed
             // at once.
-            CommonHelper.Instance.Logger.LogException(ex, "IceLinkLogger.Log()", message); ;
+            CommonHelper.Instance.Logger.LogException(ex, "IceLinkLogger.Log()", message);
         }
 
         /// <summary>

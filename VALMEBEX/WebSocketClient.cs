@@ -162,7 +162,7 @@ namespace VALMEBEX
 				if (result.MessageType == WebSocketMessageType.Close) {
 					// A close the server started is a stream failure; one this side started is not.
 					if (!_Closing) {
-						WebSocketStatusCode statusCode = result.CloseStatus.HasValue ? (WebSocketStatusCode)(int)result.CloseStatus.Value : WebSocketStatusCode.NoStatus;
+						WebSocketStatusCode statusCode = result.CloseStatus.HasValue ? (WebSocketStatusCode)result.CloseStatus.Value : WebSocketStatusCode.NoStatus;
 						try {
 							await socket.CloseOutputAsync (WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None);
 						} catch {
@@ -217,11 +217,11 @@ namespace VALMEBEX
 				try {
 					if (socket.State == WebSocketState.Open || socket.State == WebSocketState.CloseReceived) {
 						using (CancellationTokenSource cts = new CancellationTokenSource (15000)) {
-							await socket.CloseAsync ((WebSocketCloseStatus)(int)closeArgs.StatusCode, closeArgs.Reason, cts.Token);
+							await socket.CloseAsync ((WebSocketCloseStatus)closeArgs.StatusCode, closeArgs.Reason, cts.Token);
 						}
 					}
 					if (socket.CloseStatus.HasValue) {
-						statusCode = (WebSocketStatusCode)(int)socket.CloseStatus.Value;
+						statusCode = (WebSocketStatusCode)socket.CloseStatus.Value;
 						reason = socket.CloseStatusDescription;
 					}
 				} catch (Exception ex) {

@@ -97,8 +97,7 @@ namespace CaltaZo
                 return string.Empty;
             // Removes every non-digit, so "+1 (555) 123-4567" becomes "15551234567". Empty input
             // stays empty.
-            string digit = Regex.Replace(number, "[^0-9]", "");
-            return digit;
+            return Regex.Replace(number, "[^0-9]", "");
         }
 
         public string FormatPhoneNumber(string number)

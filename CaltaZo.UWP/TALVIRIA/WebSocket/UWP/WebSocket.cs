@@ -50,8 +50,7 @@ namespace TALVIRIA.WebSocket.UWP
             }
             if (Closed != null)
             {
-                EventArgs e = new EventArgs();
-                this.Closed(this, e);
+                this.Closed(this, new EventArgs());
             }
         }
 
@@ -102,8 +101,7 @@ namespace TALVIRIA.WebSocket.UWP
             {
                 if (Opened != null)
                 {
-                    EventArgs e = new EventArgs();
-                    this.Opened(this, e);
+                    this.Opened(this, new EventArgs());
                 }
             }
             catch (Exception ex)
@@ -127,11 +125,10 @@ namespace TALVIRIA.WebSocket.UWP
                 {
 
                     // Error happened during send.
-                    var exception = ex;
                     if (Error != null)
                     {
                         var args = new SocketErrorEventArgs();
-                        args.Exception = exception;
+                        args.Exception = ex;
                         this.Error(this, args);
                     }
                 }
